@@ -1,0 +1,493 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using TMPro;
+
+/// <summary>
+/// Keeps a list of registered items, and an item's id is also its index in that list.
+/// </summary>
+public class ItemRegistry {
+	public static ItemRegistry singleton;
+	List<Item> itemList = new List<Item>();
+
+	/// <summary>
+	/// Each new instance replaces the static singleton, so the last one constructed is the one
+	/// every getItem call uses.
+	/// </summary>
+	public ItemRegistry() {
+		if (singleton != null) {
+			singleton = this;
+		} else {
+			singleton = this;
+		}
+	} 
+
+	/// <summary>
+	/// Ids come from the previous entry plus one, starting at zero, so registering three items
+	/// gives ids 0, 1 and 2. This only matches list positions because items are never removed.
+	/// </summary>
+	public void register(string name, int maxStack, ItemInformation info, GameObject slotPrefab, ItemSlotConfig config) {
+
+		Item itemSet = new Item();
+
+		if (itemList.Count == 0) {
+			itemSet.id = 0;
+		} else {
+			itemSet.id = itemList[itemList.Count - 1].id + 1;
+		}
+
+		itemSet.name = name;
+        itemSet.maxStack = maxStack;
+	    itemSet.info = info;
+	    itemSet.slotPrefab = slotPrefab;
+	    itemSet.config = config;
+	    itemList.Add(itemSet);
+	}
+
+	/// <summary>
+	/// Looks up by list index, so an id that was never registered throws instead of returning null.
+	/// </summary>
+	public Item getItem(int id) {
+		return itemList[id];
+	}
+}
+
+public class Item {
+	public int id;
+	public string name;
+    public int maxStack;
+	public GameObject slotPrefab;
+    public ItemInformation info;
+    public ItemSlotConfig config;
+}
+
+public class ItemInformation {
+    public System.Type weapon = null;
+    public GameObject handItem = null;
+
+    public ItemInformation(System.Type weapon, GameObject handItem, CookableInfo cookable) {
+        this.weapon = weapon;
+        this.handItem = handItem;
+        this.cookable = cookable;
+    }
+
+    public CookableInfo cookable = null;
+
+    public virtual void Pullout() {
+        Debug.LogError("Pullout must be overrided");
+    }
+
+    /// <summary>
+    /// Creates a T and copies only the writable properties that T's base type declares, reading
+    /// them from this instance. Fields such as weapon, handItem and cookable are fields, not
+    /// properties, so they are not copied.
+    /// </summary>
+    public T As<T>() {
+        var type = typeof(T);
+        var obj = System.Activator.CreateInstance(type);
+
+        var otherType = type.BaseType;
+        if (otherType != null)
+        {
+            var properties = otherType.GetProperties();
+            foreach(var property in properties)
+            {
+                if (property.CanWrite) 
+                    property.SetValue(obj, property.GetValue(this, null), null);
+            }
+        }
+
+        return (T) obj;
+    }
+}
+
+/// <summary>
+/// A single slot's contents. When empty is true, item is expected to be null and count zero. The id
+/// is the key that click handlers match on, not the array index.
+/// </summary>
+public class ItemSlot {
+    public ItemSlot(bool _empty, int _id) {
+        empty = _empty;
+		id = _id;
+	}
+
+    public bool empty;
+    public int id;
+    public int count;
+    public Item item;
+}
+
+public class ItemSlotConfig {
+    public ItemSlotConfig(Vector3 _position, Vector3 _eulerAngles, Vector3 _scale) {
+        position = _position;
+        eulerAngles = _eulerAngles;
+        scale = _scale;
+    }
+
+    public Vector3 position;
+    public Vector3 eulerAngles;
+    public Vector3 scale;
+}
+
+public class PlayerInventory : MonoBehaviour {
+    public ItemSlot[] inventory;
+    public GameObject canvas;
+    public Sprite background;
+    public CursorItem cursorItem;
+    public Inventory inventoryObject;
+    public GameObject craftingMenu;
+    public int hotbar;
+    public int handItem;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        int i = 1;
+        // Gives 36 slots with ids 1 to 36. SlotSelected matches on these ids, so a slot at index j
+        // has id j + 1.
+        inventory = new ItemSlot[36];
+		for (int j = 0; j < inventory.Length; j++) {
+			inventory[j] = new ItemSlot(true, i);
+			i += 1;
+		}
+		// Inventory and CursorItem are added to the canvas at runtime, so the canvas must not
+		// already carry them for these references to be the ones used.
+		Inventory inventoryObject_ = canvas.AddComponent<Inventory>();
+
+		inventoryObject_.build(background, inventory, this, craftingMenu);
+		this.cursorItem = canvas.AddComponent<CursorItem>();
+		this.inventoryObject = inventoryObject_;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Tab)) {
+            if (inventoryObject.getOpen()) {
+                inventoryObject.close();
+            } else {
+                inventoryObject.open(gameObject);
+            }
+        }
+
+        // Scrolling forward moves the held slot up to index 8, so only the first nine slots can be
+        // held. If the target slot is empty, the current weapon and the held models are removed
+        // and Fists is added instead.
+        if (Input.GetAxis("Mouse ScrollWheel") > 0f) // forward
+        {
+            if (handItem < 8) {
+                handItem++;
+            }
+            
+            if (inventory[handItem].item == null) {
+                Destroy(GetComponent<BaseWeapon>());
+
+                // The second child of the player's transform holds the held-item models and is
+                // cleared before a new one is instantiated. This assumes the child order in the
+                // prefab.
+                if (transform.GetChild(1).childCount > 0) {
+                    for (int i = 0; i < transform.GetChild(1).childCount; i++) {
+                        Destroy(transform.GetChild(1).GetChild(i).gameObject);
+                    }
+                }
+
+                gameObject.AddComponent<Fists>();
+                return;
+            } else {
+                if (inventory[handItem].item.info.handItem == null) {
+                    if (transform.GetChild(1).childCount > 0) {
+                        for (int i = 0; i < transform.GetChild(1).childCount; i++) {
+                            Destroy(transform.GetChild(1).GetChild(i).gameObject);
+                        }
+                    }
+                } else {
+                    if (transform.GetChild(1).childCount > 0) {
+                        for (int i = 0; i < transform.GetChild(1).childCount; i++) {
+                            Destroy(transform.GetChild(1).GetChild(i).gameObject);
+                        }
+                    }
+
+                    Instantiate(inventory[handItem].item.info.handItem, transform.GetChild(1));
+                }
+
+                // The weapon component is only swapped when the new item defines one. Otherwise
+                // the previous weapon component stays on the player.
+                if (inventory[handItem].item.info.weapon != null) {
+                    Destroy(GetComponent<BaseWeapon>());
+                    gameObject.AddComponent(inventory[handItem].item.info.weapon);
+                }
+            }
+        } else if (Input.GetAxis("Mouse ScrollWheel") < 0f) // backwards
+        {
+            if (handItem > 0) {
+                handItem--;
+            }
+            
+            // Scrolling backward onto an empty slot returns without clearing the held model or
+            // weapon, unlike the forward branch.
+            if (inventory[handItem].item == null) {
+                return;
+            }
+
+            if (inventory[handItem].item.info.handItem == null) {
+                if (transform.GetChild(1).childCount > 0) {
+                    for (int i = 0; i < transform.GetChild(1).childCount; i++) {
+                        Destroy(transform.GetChild(1).GetChild(i).gameObject);
+                    }
+                }
+            } else {
+                if (transform.GetChild(1).childCount > 0) {
+                    for (int i = 0; i < transform.GetChild(1).childCount; i++) {
+                        Destroy(transform.GetChild(1).GetChild(i).gameObject);
+                    }
+                }
+
+                Instantiate(inventory[handItem].item.info.handItem, transform.GetChild(1));
+            }
+
+            if (inventory[handItem].item.info.weapon != null) {
+                Destroy(GetComponent<BaseWeapon>());
+                gameObject.AddComponent(inventory[handItem].item.info.weapon);
+            }
+        }
+
+        if (Input.GetKeyDown(KeyCode.E)) {
+            // The range check is a straight-line distance under 3 units, measured after picking
+            // the closest drop in the scene.
+            ItemDrop drop = ClosestDrop;
+            if (drop == null) return;
+            float num = Vector3.Distance(drop.gameObject.transform.position, gameObject.transform.position);
+
+            if (num < 3) {
+                pickup(drop);
+            }
+
+            Debug.Log(num);
+        }
+    }
+
+    /// <summary>
+    /// Scans only root objects of the active scene, so a drop parented under another object is
+    /// never found. Ties keep the earlier drop.
+    /// </summary>
+    private ItemDrop ClosestDrop {
+        get {
+            GameObject[] objects = SceneManager.GetActiveScene().GetRootGameObjects();
+
+            List<ItemDrop> drops = new List<ItemDrop>();
+            for (int i = 0; i < objects.Length; i++) {
+                if (objects[i].GetComponent<ItemDrop>() != null) {
+                    drops.Add(objects[i].GetComponent<ItemDrop>());
+                }
+            }
+
+            int closestNumber = -1;
+            for (int i = 0; i < drops.Count; i++) {
+                if (closestNumber == -1) {
+                    closestNumber = i;
+                } else {
+                    float num = Vector3.Distance(drops[i].gameObject.transform.position, gameObject.transform.position);
+                    float dNum = Vector3.Distance(drops[closestNumber].gameObject.transform.position, gameObject.transform.position);
+
+                    if (num < dNum) {
+                        closestNumber = i;
+                    }
+                }
+            }
+
+            if (closestNumber != -1)
+                return drops[closestNumber];
+            else
+                return null;
+        }
+    }
+
+    /// <summary>
+    /// Handles a click on inventory slot _slotSelected, which is a slot id from 1 to 36 and not an
+    /// index. An empty slot with an empty cursor does nothing. A full slot with an empty cursor
+    /// moves the whole stack onto the cursor. A cursor holding the same item merges into the slot.
+    /// A cursor holding a different item leaves both unchanged.
+    /// </summary>
+    public void SlotSelected(int _slotSelected) {
+        for (int i = 0; i < inventory.Length; i++) {
+            ItemSlot item = inventory[i];
+            Debug.Log(item.id);
+
+            if (item.id == _slotSelected) {
+                if (!item.empty) {
+                    if (cursorItem.empty) {
+                        item.empty = true;
+                        cursorItem.empty = false;
+                        cursorItem.item = item.item;
+                        item.item = null;
+                        cursorItem.stack = item.count;
+                        item.count = 0;
+                       
+                        cursorItem.render();
+                        inventoryObject.build(background, inventory, this, craftingMenu);
+                        inventoryObject.CreateFurnaceUI();
+
+                        break;
+                    } else {
+                        if (item.item.id == cursorItem.item.id) {
+                            item.empty = false;
+                            cursorItem.empty = true;
+                            item.item = cursorItem.item;
+                            cursorItem.item = null;
+                            item.count += cursorItem.stack;
+
+                            // Overflow goes back to the cursor. With maxStack 64, a slot holding
+                            // 50 and a cursor holding 30: the count is briefly 80, stack is 50,
+                            // needStack is 14, and the cursor keeps 16 while the slot holds 64.
+                            if (item.count > item.item.maxStack) {
+                                int stack = item.count - cursorItem.stack;
+                                int needStack = item.item.maxStack - stack;
+
+                                cursorItem.stack -= needStack;
+                                item.count = item.item.maxStack;
+                                cursorItem.empty = false;
+                                cursorItem.item = item.item;
+                            }
+
+                            cursorItem.render();
+                            inventoryObject.build(background, inventory, this, craftingMenu);
+                            inventoryObject.CreateFurnaceUI();
+
+                            break;
+                        }
+
+                        break;
+                    }
+                } else {
+                    if (!cursorItem.empty) {
+                        item.empty = false;
+                        cursorItem.empty = true;
+                        item.item = cursorItem.item;
+                        cursorItem.item = null;
+                        item.count += cursorItem.stack;
+                       
+                        if (item.count > item.item.maxStack) {
+                            int stack = item.count - cursorItem.stack;
+                            int needStack = item.item.maxStack - stack;
+
+                            cursorItem.stack -= needStack;
+                            item.count = item.item.maxStack;
+                            cursorItem.empty = false;
+                            cursorItem.item = item.item;
+                        }
+
+                        cursorItem.render();
+                        inventoryObject.build(background, inventory, this, craftingMenu);
+                        inventoryObject.CreateFurnaceUI();
+
+                        break;
+                    }
+                }
+            }
+        }
+
+        Debug.Log("Slot " + _slotSelected.ToString() + " was clicked!");
+    }
+
+    /// <summary>
+    /// Fills the first empty or matching slot, then keeps going with the remainder into later
+    /// slots. The drop is destroyed only once nothing is left. A slot with the same id but a full
+    /// stack receives nothing and passes the whole amount on.
+    /// </summary>
+    public void pickup(ItemDrop drop) {
+        for (int i = 0; i < inventory.Length; i++) {
+            ItemSlot items = inventory[i];
+            
+            if (items.empty || items.item.id == drop.id) {
+                items.item = ItemRegistry.singleton.getItem(drop.id);
+                items.empty = false;
+                items.count += drop.stackedAmount;
+
+                inventoryObject.build(background, inventory, this, craftingMenu);
+
+                // Same overflow split as in SlotSelected, but the leftover stays on the drop. For
+                // example, with maxStack 64, a slot holding 60 and a drop of 10 leaves 6 on the
+                // drop.
+                if (items.count > items.item.maxStack) {
+                    int stack = items.count - drop.stackedAmount;
+                    int needStack = items.item.maxStack - stack;
+                    
+                    drop.stackedAmount -= needStack;
+                    items.count = items.item.maxStack;
+                } else {
+                    drop.stackedAmount = 0;
+                    break;
+                }
+            }
+        }
+
+        if (drop.stackedAmount <= 0) {
+            Destroy(drop.gameObject);
+        }
+    }
+}
+
+public class ItemDrop : MonoBehaviour
+{
+    [System.NonSerialized] public int stackChoiceNumber;
+    public int id;
+    public int stackedAmount;
+    
+    void OnCollisionEnter(Collision collision)
+    {
+        ItemDrop drop = collision.collider.GetComponent<ItemDrop>();
+        if (drop == null)
+        {
+            return;
+        }
+
+        if (drop.id != id)
+        {
+            return;
+        }
+
+        StartCoroutine(MakeDecision(drop));
+    }
+    
+    /// <summary>
+    /// Both colliding drops run this coroutine, so each picks a random number for the other until
+    /// the two numbers are nonzero and different. Only the drop holding the larger number absorbs
+    /// the other, which means exactly one merge happens per pair.
+    /// </summary>
+    IEnumerator MakeDecision(ItemDrop drop)
+    {
+        while (stackChoiceNumber < 1 || drop.stackChoiceNumber < 1 || drop.stackChoiceNumber == stackChoiceNumber)
+        {
+            drop.stackChoiceNumber = Random.Range(1, 1000000);
+            
+            // Waits until the other drop's coroutine has given this one a number.
+            while (stackChoiceNumber == 0)
+            {
+                yield return null;
+            }
+            
+            // If both numbers are equal, both are reset to zero and the two coroutines roll again.
+            if (drop.stackChoiceNumber == stackChoiceNumber)
+            {
+                drop.stackChoiceNumber = 0;
+                stackChoiceNumber = 0;
+            }
+        }
+        
+        if (drop.stackChoiceNumber < stackChoiceNumber)
+        {
+            stackedAmount += drop.stackedAmount;
+            Destroy(drop.gameObject);
+        }
+    }
+}
+/// <summary>
+/// Holds a prefab and a min and max count that are never read in this file.
+/// </summary>
+public class TileDrop : MonoBehaviour
+{
+    public GameObject drop;
+    public int min, max;
+}

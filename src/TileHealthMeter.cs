@@ -1,0 +1,20 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+
+public class TileHealthMeter : MonoBehaviour
+{
+    public TMP_Text displayNameText;
+    public TMP_Text healthCountText;
+    public Slider healthMeterSlider;
+
+    public void Edit(string displayName, string healthCount, float health, float maxHealth)
+    {
+        // The slider gets health as a fraction, for example 30 of 120 gives 0.25.
+        float value = health / maxHealth;
+        healthMeterSlider.value = value;
+        displayNameText.text = displayName;
+        healthCountText.text = healthCount;
+    }
+      
+}
