@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum SlotType {
-    FuelSlots, CookingSlots, ResultSlots
-}
-
 /// <summary>
 /// Holds 2 fuel slots, 4 cooking slots and 4 result slots. burning is re-evaluated every frame from
 /// the slot contents.
