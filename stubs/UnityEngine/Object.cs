@@ -43,15 +43,17 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var found = new List<T>();
-            void Walk(GameObject go)
-            {
-                if (!go.activeSelf) return;
-                if (go is T t) found.Add(t);
-                found.AddRange(go.components.OfType<T>());
-                foreach (Transform child in go.transform.children) Walk(child.gameObject);
-            }
-            foreach (GameObject root in Engine.roots.ToList()) Walk(root);
+            foreach (GameObject root in Engine.roots.ToList()) Collect(root, found);
             return found.ToArray();
+        }
+
+        // The object, if it is a T, and its components that are, with its active descendants'.
+        internal static void Collect<T>(GameObject go, List<T> found) where T : Object
+        {
+            if (!go.activeSelf) return;
+            if (go is T t) found.Add(t);
+            found.AddRange(go.components.OfType<T>());
+            foreach (Transform child in go.transform.children) Collect(child.gameObject, found);
         }
     }
 #pragma warning restore CS0660, CS0661
@@ -116,7 +118,11 @@ namespace UnityEngine
 
         // This object and its active descendants.
         public T[] GetComponentsInChildren<T>() where T : Object
-            => FindObjectsOfType<T>().Where(c => c is Component x && x.transform.IsUnder(transform)).ToArray();
+        {
+            var found = new List<T>();
+            if (gameObject.activeInHierarchy) Collect(gameObject, found);
+            return found.ToArray();
+        }
     }
 
     public class Behaviour : Component
@@ -188,8 +194,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-
-        internal bool IsUnder(Transform t) => this == t || (!(parentTransform is null) && parentTransform.IsUnder(t));
 
         Vector3 scale => parentTransform is null ? localScale : Vector3.Scale(parentTransform.scale, localScale);
 
