@@ -99,7 +99,6 @@ public static class GameScene
         inventory.canvas = canvas;
         inventory.background = sprite;
         inventory.craftingMenu = craftingMenu;
-        recipeSet.inventory = inventory;
         player.AddComponent<Fists>();
         TileHealthMeterUI meterUI = player.AddComponent<TileHealthMeterUI>();
         meterUI.UI = canvas.transform;

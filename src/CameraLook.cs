@@ -8,8 +8,8 @@ public class CameraLook : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        rotation.y += Input.GetAxis("Mouse X") * Time.deltaTime;
-        rotation.x += -Input.GetAxis("Mouse Y") * Time.deltaTime;
+        rotation.y += Input.GetAxis("Mouse X");
+        rotation.x += -Input.GetAxis("Mouse Y");
         // The clamp runs before multiplying by lookSpeed, so pitch is limited to ±15 × 3 = ±45
         // degrees.
         rotation.x = Mathf.Clamp(rotation.x, -15, 15);

@@ -56,11 +56,11 @@ public class Inventory : MonoBehaviour
 
             createdInventory = _inventory2;
 
-            // A copy of the prefab is created, but RecipeSet.inventory is then written on the
-            // prefab asset itself, not on the copy.
-            Instantiate(craftingMenu,_inventory2.transform);
+            // A copy of the prefab is created, and RecipeSet.inventory is written on the copy,
+            // leaving the prefab asset untouched.
+            GameObject _craftingMenu = Instantiate(craftingMenu,_inventory2.transform);
 
-            craftingMenu.GetComponent<RecipeSet>().inventory = _inventory;
+            _craftingMenu.GetComponent<RecipeSet>().inventory = _inventory;
 
         }
         else {
@@ -84,9 +84,9 @@ public class Inventory : MonoBehaviour
             }
 
             createSlots(createdInventory,slots,_inventory,background);
-            Instantiate(craftingMenu,createdInventory.transform);
+            GameObject _craftingMenu = Instantiate(craftingMenu,createdInventory.transform);
 
-            craftingMenu.GetComponent<RecipeSet>().inventory = _inventory;
+            _craftingMenu.GetComponent<RecipeSet>().inventory = _inventory;
         }
         clean();
          
@@ -405,7 +405,7 @@ public class Inventory : MonoBehaviour
 
         this.furnaceProgress = slider;
 
-
+        clean();
     }
 
     /// <summary>

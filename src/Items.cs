@@ -225,9 +225,14 @@ public class PlayerInventory : MonoBehaviour {
                 handItem--;
             }
             
-            // Scrolling backward onto an empty slot returns without clearing the held model or
-            // weapon, unlike the forward branch.
+            // Scrolling backward onto an empty slot clears the held model and weapon as the
+            // forward branch does.
             if (inventory[handItem].item == null) {
+                Destroy(GetComponent<BaseWeapon>());
+                for (int i = 0; i < transform.GetChild(1).childCount; i++) {
+                    Destroy(transform.GetChild(1).GetChild(i).gameObject);
+                }
+                gameObject.AddComponent<Fists>();
                 return;
             }
 
@@ -405,8 +410,6 @@ public class PlayerInventory : MonoBehaviour {
                 items.empty = false;
                 items.count += drop.stackedAmount;
 
-                inventoryObject.build(background, inventory, this, craftingMenu);
-
                 // Same overflow split as in SlotSelected, but the leftover stays on the drop. For
                 // example, with maxStack 64, a slot holding 60 and a drop of 10 leaves 6 on the
                 // drop.
@@ -422,6 +425,7 @@ public class PlayerInventory : MonoBehaviour {
                 }
             }
         }
+        inventoryObject.build(background, inventory, this, craftingMenu);
 
         if (drop.stackedAmount <= 0) {
             Destroy(drop.gameObject);
@@ -454,7 +458,9 @@ public class ItemDrop : MonoBehaviour
     /// <summary>
     /// Both colliding drops run this coroutine, so each picks a random number for the other until
     /// the two numbers are nonzero and different. Only the drop holding the larger number absorbs
-    /// the other, which means exactly one merge happens per pair.
+    /// the other, which means exactly one merge happens per pair. A drop touching two others can
+    /// see its number changed between their decisions, so an absorbed drop is emptied and absorbs
+    /// nothing itself: no amount is counted twice or lost.
     /// </summary>
     IEnumerator MakeDecision(ItemDrop drop)
     {
@@ -476,9 +482,10 @@ public class ItemDrop : MonoBehaviour
             }
         }
         
-        if (drop.stackChoiceNumber < stackChoiceNumber)
+        if (drop.stackChoiceNumber < stackChoiceNumber && stackedAmount > 0)
         {
             stackedAmount += drop.stackedAmount;
+            drop.stackedAmount = 0;
             Destroy(drop.gameObject);
         }
     }

@@ -111,10 +111,9 @@ public class Recipe
             ItemSlot slot = self.inventory[i];
             if (!slot.empty && slot.item.id != result.item.id) continue;
 
-            slot.item = ItemRegistry.singleton.getItem(result.id);
+            slot.item = ItemRegistry.singleton.getItem(result.item.id);
             slot.empty = false;
             slot.count += result.count;
-            self.inventoryObject.build(self.background, self.inventory,self,self.craftingMenu);
 
             if (slot.count > slot.item.maxStack)
             {
@@ -135,7 +134,9 @@ public class Recipe
                 break;
             }
         }
-
+        // Also restored when no slot was left for the rest of an overflow.
+        result.count = amountBeforeCraft;
+        self.inventoryObject.build(self.background, self.inventory,self,self.craftingMenu);
 
 
         itemsHad = new List<ItemSlot>();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -100,14 +101,14 @@ public class GameTests
         Assert.All(Enumerable.Range(1, 36), i => Assert.NotNull(GameScene.Find("slot" + i)));
         Assert.Equal((CursorLockMode.None, true), (Cursor.lockState, Cursor.visible));
         Quaternion facing = player.transform.rotation;
-        Axis("Mouse X", 500);
+        Axis("Mouse X", 10);
         Assert.True(player.transform.rotation == facing);
 
         Press(KeyCode.Tab);
         Assert.Null(GameScene.Find("slot10"));
         Assert.NotNull(GameScene.Find("slot9"));
         Assert.Equal((CursorLockMode.Locked, false), (Cursor.lockState, Cursor.visible));
-        Axis("Mouse X", 500);
+        Axis("Mouse X", 10);
         Assert.False(player.transform.rotation == facing);
     }
 
@@ -221,7 +222,7 @@ public class GameTests
     {
         Engine.Run(3);
         BreakableObject rock = Breakable("Rock");
-        Axis("Mouse X", -1500);
+        Axis("Mouse X", -30);
         string heard = Output(() => { for (int i = 0; i < 5; i++) Press(KeyCode.Mouse0); });
         Assert.Equal(5, heard.Split("[sound] pickaxe clang").Length - 1);
         Assert.Equal("", Text("PromptText"));
@@ -258,6 +259,12 @@ public class GameTests
         Engine.Run(2);
         Assert.Equal(7, Assert.Single(Drops("Wood")).stackedAmount);
         Assert.Equal(2, Assert.Single(Drops("Stone")).stackedAmount);
+
+        // Three stacked drops touch at once: the middle one is in two merges and is counted once.
+        Random.InitState(0);
+        for (int i = 0; i < 3; i++) Spawn(WoodDrop, 1 << i, new Vector3(-5, 0.25f + i * 0.5f, 5));
+        Engine.Run(1);
+        Assert.Equal(14, Drops("Wood").Sum(d => d.stackedAmount));
     }
 
     [Fact]
@@ -272,6 +279,7 @@ public class GameTests
         Assert.Equal("Ingredients: \nWood: 5 Stone: 10 ", Text("Ingredients"));
 
         Click("Craft");
+        Assert.Null(inventory.craftingMenu.GetComponent<RecipeSet>().inventory);
         Assert.Equal(("Stone Pickaxe", 1), (inventory.inventory[0].item.name, inventory.inventory[0].count));
         Assert.True(inventory.inventory[1].empty);
         Assert.Equal(2, inventory.inventory[2].count);
@@ -292,6 +300,18 @@ public class GameTests
         Assert.True(CraftingRegistry.singleton.recipes[0].Craft(inventory));
         Assert.Equal(1, inventory.inventory[0].count);
         Assert.Equal(("Stone Pickaxe", 1), (inventory.inventory[1].item.name, inventory.inventory[1].count));
+
+        // A recipe of 1 Stone for 4 Wood, its result slot's id not the item's: two find no room,
+        // and the next craft still gives all four.
+        var ingredients = new List<ItemSlot> { new ItemSlot(false, 0) { count = 1, item = ItemRegistry.singleton.getItem(1) } };
+        CraftingRegistry.singleton.register(ingredients, new ItemSlot(false, 1) { count = 4, item = ItemRegistry.singleton.getItem(0) }, 0);
+        for (int i = 0; i < 35; i++) Give(i, 0, 69);
+        Give(34, 0, 67);
+        Give(35, 1, 2);
+        Assert.True(CraftingRegistry.singleton.recipes[1].Craft(inventory));
+        Assert.True(CraftingRegistry.singleton.recipes[1].Craft(inventory));
+        Assert.Equal(("Wood", 69), (inventory.inventory[0].item.name, inventory.inventory[34].count));
+        Assert.Equal(("Wood", 4), (inventory.inventory[35].item.name, inventory.inventory[35].count));
     }
 
     [Fact]
@@ -410,9 +430,9 @@ public class GameTests
     public void MouseTurnsThePlayerAndTiltsTheCameraWithinFortyFiveDegrees()
     {
         Engine.Run(3);
-        Axis("Mouse X", 500);
+        Axis("Mouse X", 10);
         Assert.True(player.transform.rotation == Quaternion.Euler(0, 30, 0));
-        Axis("Mouse Y", -200);
+        Axis("Mouse Y", -4);
         Assert.True(mainCamera.localRotation == Quaternion.Euler(12, 0, 0));
         Axis("Mouse Y", 5000);
         Assert.True(mainCamera.localRotation == Quaternion.Euler(-45, 0, 0));
