@@ -128,13 +128,11 @@ public class Recipe
             }
             else
             {
-                // Restores the recipe's own result count, which was lowered while carrying
-                // overflow, so later crafts give the full amount.
-                result.count = amountBeforeCraft;
                 break;
             }
         }
-        // Also restored when no slot was left for the rest of an overflow.
+        // Restores the recipe's own result count, which was lowered while carrying overflow, so
+        // later crafts give the full amount, also when no slot was left for the rest.
         result.count = amountBeforeCraft;
         self.inventoryObject.build(self.background, self.inventory,self,self.craftingMenu);
 
