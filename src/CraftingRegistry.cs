@@ -11,14 +11,7 @@ public class CraftingRegistry
     /// </summary>
     public CraftingRegistry()
     {
-        if (singleton != null)
-        {
-            singleton = this;
-        }
-        else
-        {
-            singleton = this;
-        }
+        singleton = this;
     }
 
     //Make all of the neccesary stuff to store the new recipe

@@ -17,11 +17,7 @@ public class ItemRegistry {
 	/// every getItem call uses.
 	/// </summary>
 	public ItemRegistry() {
-		if (singleton != null) {
-			singleton = this;
-		} else {
-			singleton = this;
-		}
+		singleton = this;
 	} 
 
 	/// <summary>
