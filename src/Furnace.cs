@@ -97,7 +97,7 @@ public class Furnace : MonoBehaviour
 
             // Progress is in seconds. With smeltTime 5, one item is cooked about every 5 seconds
             // while burning.
-            smeltProgress += 1 * Time.deltaTime;
+            smeltProgress += Time.deltaTime;
 
             if (smeltProgress >= smeltTime) {
                 Debug.Log("problem cooking");
@@ -132,7 +132,7 @@ public class Furnace : MonoBehaviour
                 smeltProgress = 0;
             }
 
-            fuelBurn += 1 * Time.deltaTime;
+            fuelBurn += Time.deltaTime;
 
             if (fuelBurn >= fuelBurnTime) {
                 fuelBurn = 0;

@@ -47,8 +47,8 @@ public class PlayerStats : MonoBehaviour
 
     void Start()
     {
-        // Holds the layer index, not a mask bit, which is why it is cast straight to int when
-        // assigned to each created object's layer.
+        // Holds the layer index, not a mask bit, which is why it is assigned straight to each
+        // created object's layer.
         ui = LayerMask.NameToLayer("UI");
 
         // Setting the values for the stats
@@ -78,7 +78,7 @@ public class PlayerStats : MonoBehaviour
         if (stanima <= 0)
         {
             stanima = 0;
-            time -= 1 * Time.deltaTime;
+            time -= Time.deltaTime;
             hunger -= 0.2f * Time.deltaTime;
             if (time <= 0)
             {
@@ -111,7 +111,7 @@ public class PlayerStats : MonoBehaviour
     {
         #region Left-Bottom UI (Health & Hunger)
         GameObject ui_leftBottom_MainHolder = new GameObject("PlayerStatsUIHolder");
-        ui_leftBottom_MainHolder.layer = (int)ui;
+        ui_leftBottom_MainHolder.layer = ui;
         ui_leftBottom_MainHolder.transform.parent = canvas.transform;
         // Local position relative to the canvas, so the placement depends on the canvas scale.
         ui_leftBottom_MainHolder.transform.localPosition = new Vector3(875, -450, 0);
@@ -130,7 +130,7 @@ public class PlayerStats : MonoBehaviour
         #region Center-Top UI (Prompts)
 
         GameObject prompt = new GameObject("PromptText");
-        prompt.layer = (int)ui;
+        prompt.layer = ui;
         prompt.transform.parent = canvas.transform;
         prompt.transform.localPosition = new Vector3(0, 650, 0);
         prompt.transform.localScale = new Vector3(1, 1, 1);
@@ -151,14 +151,14 @@ public class PlayerStats : MonoBehaviour
     Slider CreateStatBar(string name, GameObject playerStatsUIHolder, Vector3 localPosition, Color32 backgroundColor, Color32 fillColor)
     {
         GameObject ui_holder = new GameObject(name);
-        ui_holder.layer = (int)ui;
+        ui_holder.layer = ui;
         ui_holder.transform.parent = playerStatsUIHolder.transform;
         ui_holder.transform.localPosition = localPosition;
         ui_holder.transform.localScale = new Vector3(1, 1, 1);
 
         // Background
         GameObject background = new GameObject("FillArea");
-        background.layer = (int)ui;
+        background.layer = ui;
         background.transform.parent = ui_holder.transform;
         background.transform.localPosition = new Vector3(0, 0, 0);
         background.transform.localScale = new Vector3(1, 1, 1);
@@ -176,7 +176,7 @@ public class PlayerStats : MonoBehaviour
 
         // Filler
         GameObject filler = new GameObject("Fill");
-        filler.layer = (int)ui;
+        filler.layer = ui;
         filler.transform.parent = background.transform;
         filler.transform.localPosition = new Vector3(0, 0, 0);
         filler.transform.localScale = new Vector3(1, 1, 1);
@@ -206,7 +206,7 @@ public class PlayerStats : MonoBehaviour
         try
         {
             GameObject statTextObj = new GameObject(name);
-            statTextObj.layer = (int)ui;
+            statTextObj.layer = ui;
             statTextObj.transform.parent = parent;
             statTextObj.transform.localPosition = new Vector3(0, 0, 0);
             statTextObj.transform.localScale = new Vector3(1, 1, 1);
