@@ -39,26 +39,23 @@ public class Inventory : MonoBehaviour
         if (createdInventory == null) {
             // Instantiate(new GameObject()) leaves the template object at the scene root named
             // "New Game Object"; clean() at the end of build deletes those leftovers by that name.
-            GameObject _inventory2 = Instantiate(new GameObject(), transform);
-            _inventory2.name = "inventory";
+            createdInventory = Instantiate(new GameObject(), transform);
+            createdInventory.name = "inventory";
 
-            Image inventoryImage = _inventory2.AddComponent<Image>();
+            Image inventoryImage = createdInventory.AddComponent<Image>();
             inventoryImage.type = Image.Type.Tiled;
             inventoryImage.color = new Color(1f,1f,1f,0.4f);
-            _inventory2.GetComponent<RectTransform>().sizeDelta = new Vector2(1250,1000);
-            _inventory2.transform.localPosition = new Vector2(0,150);
+            createdInventory.GetComponent<RectTransform>().sizeDelta = new Vector2(1250,1000);
+            createdInventory.transform.localPosition = new Vector2(0,150);
 
             inventoryImage.sprite = background;
-            _inventory2.SetActive(false);
+            createdInventory.SetActive(false);
 
-            createSlots(_inventory2,slots,_inventory,background);
-
-
-            createdInventory = _inventory2;
+            createSlots(createdInventory,slots,_inventory,background);
 
             // A copy of the prefab is created, and RecipeSet.inventory is written on the copy,
             // leaving the prefab asset untouched.
-            GameObject _craftingMenu = Instantiate(craftingMenu,_inventory2.transform);
+            GameObject _craftingMenu = Instantiate(craftingMenu,createdInventory.transform);
 
             _craftingMenu.GetComponent<RecipeSet>().inventory = _inventory;
 
@@ -231,9 +228,7 @@ public class Inventory : MonoBehaviour
 
             // Capture a copy of i so each button selects its own slot. The lambda reads the
             // furnace field when it is clicked, and DestroyFurnaceUI sets that field to null.
-            UnityEngine.Events.UnityAction listener = ()=> {furnace.SelectSlot(id,SlotType.FuelSlots);};
-
-            slotButton.onClick.AddListener(listener);
+            slotButton.onClick.AddListener(()=> {furnace.SelectSlot(id,SlotType.FuelSlots);});
 
         }
 
@@ -297,9 +292,7 @@ public class Inventory : MonoBehaviour
 
             int id = i;
 
-            UnityEngine.Events.UnityAction listener = ()=> {furnace.SelectSlot(id,SlotType.CookingSlots);};
-
-            slotButton.onClick.AddListener(listener);
+            slotButton.onClick.AddListener(()=> {furnace.SelectSlot(id,SlotType.CookingSlots);});
 
         }
 
@@ -362,9 +355,7 @@ public class Inventory : MonoBehaviour
 
             int id = i;
 
-            UnityEngine.Events.UnityAction listener = ()=> {furnace.SelectSlot(id,SlotType.ResultSlots);};
-
-            slotButton.onClick.AddListener(listener);
+            slotButton.onClick.AddListener(()=> {furnace.SelectSlot(id,SlotType.ResultSlots);});
 
         }
 
@@ -531,9 +522,7 @@ public class Inventory : MonoBehaviour
 
             // Copy the index into id so each listener keeps its own value instead of sharing the
             // loop variable. SlotSelected receives a 1-based number.
-            UnityEngine.Events.UnityAction listener = ()=> {_inventory.SlotSelected(id+1);};
-
-            slotButton.onClick.AddListener(listener);
+            slotButton.onClick.AddListener(()=> {_inventory.SlotSelected(id+1);});
         }
     }
 

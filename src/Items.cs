@@ -140,21 +140,18 @@ public class PlayerInventory : MonoBehaviour {
     // Start is called before the first frame update
     void Start()
     {
-        int i = 1;
         // Gives 36 slots with ids 1 to 36. SlotSelected matches on these ids, so a slot at index j
         // has id j + 1.
         inventory = new ItemSlot[36];
 		for (int j = 0; j < inventory.Length; j++) {
-			inventory[j] = new ItemSlot(true, i);
-			i += 1;
+			inventory[j] = new ItemSlot(true, j + 1);
 		}
 		// Inventory and CursorItem are added to the canvas at runtime, so the canvas must not
 		// already carry them for these references to be the ones used.
-		Inventory inventoryObject_ = canvas.AddComponent<Inventory>();
+		this.inventoryObject = canvas.AddComponent<Inventory>();
 
-		inventoryObject_.build(background, inventory, this, craftingMenu);
+		inventoryObject.build(background, inventory, this, craftingMenu);
 		this.cursorItem = canvas.AddComponent<CursorItem>();
-		this.inventoryObject = inventoryObject_;
     }
 
     // Update is called once per frame

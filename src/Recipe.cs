@@ -20,10 +20,6 @@ public class Recipe
             itemsHad[i].count = 0;
             itemsHad[i].item = ItemRegistry.singleton.getItem(ingredients[i].item.id);
         }
-        for (int i = 0; i < itemsHad.Count; i++)
-        {
-            itemsHad[i].count = 0;
-        }
 
 
         for (int i = 0; i < inventory.Length; i++)
@@ -136,8 +132,6 @@ public class Recipe
         result.count = amountBeforeCraft;
         self.inventoryObject.build(self.background, self.inventory,self,self.craftingMenu);
 
-
-        itemsHad = new List<ItemSlot>();
         return true;
     }
 }

@@ -11,8 +11,7 @@ public class TileHealthMeter : MonoBehaviour
     public void Edit(string displayName, string healthCount, float health, float maxHealth)
     {
         // The slider gets health as a fraction, for example 30 of 120 gives 0.25.
-        float value = health / maxHealth;
-        healthMeterSlider.value = value;
+        healthMeterSlider.value = health / maxHealth;
         displayNameText.text = displayName;
         healthCountText.text = healthCount;
     }
