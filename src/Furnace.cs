@@ -181,19 +181,19 @@ public class Furnace : MonoBehaviour
     public void SelectSlot(int id, SlotType type) {
         if (type == SlotType.CookingSlots) {
             for (int i = 0; i < cookingSlots.Length; i++) {
-                ItemSlot item = cookingSlots[i];
+                ItemSlot slot = cookingSlots[i];
 
-                Debug.Log(item.id);
+                Debug.Log(slot.id);
 
-                if (item.id == id) {
-                    if (!item.empty) {
+                if (slot.id == id) {
+                    if (!slot.empty) {
                         if (playerInventory.cursorItem.empty) {
-                            item.empty = true;
+                            slot.empty = true;
                             playerInventory.cursorItem.empty = false;
-                            playerInventory.cursorItem.item = item.item;
-                            item.item = null;
-                            playerInventory.cursorItem.stack = item.count;
-                            item.count = 0;
+                            playerInventory.cursorItem.item = slot.item;
+                            slot.item = null;
+                            playerInventory.cursorItem.stack = slot.count;
+                            slot.count = 0;
                         
                             playerInventory.cursorItem.render();
                             playerInventory.inventoryObject.build(playerInventory.background,
@@ -202,21 +202,21 @@ public class Furnace : MonoBehaviour
                             
                             break;
                         } else {
-                            if (item.item.id == playerInventory.cursorItem.item.id) {
-                                item.empty = false;
+                            if (slot.item.id == playerInventory.cursorItem.item.id) {
+                                slot.empty = false;
                                 playerInventory.cursorItem.empty = true;
-                                item.item = playerInventory.cursorItem.item;
+                                slot.item = playerInventory.cursorItem.item;
                                 playerInventory.cursorItem.item = null;
-                                item.count += playerInventory.cursorItem.stack;
+                                slot.count += playerInventory.cursorItem.stack;
 
-                                if (item.count > item.item.maxStack) {
-                                    int stack = item.count - playerInventory.cursorItem.stack;
-                                    int needStack = item.item.maxStack - stack;
+                                if (slot.count > slot.item.maxStack) {
+                                    int stack = slot.count - playerInventory.cursorItem.stack;
+                                    int needStack = slot.item.maxStack - stack;
 
                                     playerInventory.cursorItem.stack -= needStack;
-                                    item.count = item.item.maxStack;
+                                    slot.count = slot.item.maxStack;
                                     playerInventory.cursorItem.empty = false;
-                                    playerInventory.cursorItem.item = item.item;
+                                    playerInventory.cursorItem.item = slot.item;
                                 }
 
                                 playerInventory.cursorItem.render();
@@ -231,20 +231,20 @@ public class Furnace : MonoBehaviour
                         }
                     } else {
                         if (!playerInventory.cursorItem.empty) {
-                            item.empty = false;
+                            slot.empty = false;
                             playerInventory.cursorItem.empty = true;
-                            item.item = playerInventory.cursorItem.item;
+                            slot.item = playerInventory.cursorItem.item;
                             playerInventory.cursorItem.item = null;
-                            item.count += playerInventory.cursorItem.stack;
+                            slot.count += playerInventory.cursorItem.stack;
                             
-                            if (item.count > item.item.maxStack) {
-                                int stack = item.count - playerInventory.cursorItem.stack;
-                                int needStack = item.item.maxStack - stack;
+                            if (slot.count > slot.item.maxStack) {
+                                int stack = slot.count - playerInventory.cursorItem.stack;
+                                int needStack = slot.item.maxStack - stack;
 
                                 playerInventory.cursorItem.stack -= needStack;
-                                item.count = item.item.maxStack;
+                                slot.count = slot.item.maxStack;
                                 playerInventory.cursorItem.empty = false;
-                                playerInventory.cursorItem.item = item.item;
+                                playerInventory.cursorItem.item = slot.item;
                             }
 
                             playerInventory.cursorItem.render();
@@ -260,19 +260,19 @@ public class Furnace : MonoBehaviour
             Debug.Log("Cooking Slot " + id.ToString() + " was clicked!");
         } else if (type == SlotType.FuelSlots) {
             for (int i = 0; i < fuelSlots.Length; i++) {
-                ItemSlot item = fuelSlots[i];
+                ItemSlot slot = fuelSlots[i];
 
-                Debug.Log(item.id);
+                Debug.Log(slot.id);
 
-                if (item.id == id) {
-                    if (!item.empty) {
+                if (slot.id == id) {
+                    if (!slot.empty) {
                         if (playerInventory.cursorItem.empty) {
-                            item.empty = true;
+                            slot.empty = true;
                             playerInventory.cursorItem.empty = false;
-                            playerInventory.cursorItem.item = item.item;
-                            item.item = null;
-                            playerInventory.cursorItem.stack = item.count;
-                            item.count = 0;
+                            playerInventory.cursorItem.item = slot.item;
+                            slot.item = null;
+                            playerInventory.cursorItem.stack = slot.count;
+                            slot.count = 0;
                         
                             playerInventory.cursorItem.render();
                             playerInventory.inventoryObject.build(playerInventory.background,
@@ -281,21 +281,21 @@ public class Furnace : MonoBehaviour
                             
                             break;
                         } else {
-                            if (item.item.id == playerInventory.cursorItem.item.id) {
-                                item.empty = false;
+                            if (slot.item.id == playerInventory.cursorItem.item.id) {
+                                slot.empty = false;
                                 playerInventory.cursorItem.empty = true;
-                                item.item = playerInventory.cursorItem.item;
+                                slot.item = playerInventory.cursorItem.item;
                                 playerInventory.cursorItem.item = null;
-                                item.count += playerInventory.cursorItem.stack;
+                                slot.count += playerInventory.cursorItem.stack;
                                 
-                                if (item.count > item.item.maxStack) {
-                                    int stack = item.count - playerInventory.cursorItem.stack;
-                                    int needStack = item.item.maxStack - stack;
+                                if (slot.count > slot.item.maxStack) {
+                                    int stack = slot.count - playerInventory.cursorItem.stack;
+                                    int needStack = slot.item.maxStack - stack;
 
                                     playerInventory.cursorItem.stack -= needStack;
-                                    item.count = item.item.maxStack;
+                                    slot.count = slot.item.maxStack;
                                     playerInventory.cursorItem.empty = false;
-                                    playerInventory.cursorItem.item = item.item;
+                                    playerInventory.cursorItem.item = slot.item;
                                 }
 
                                 playerInventory.cursorItem.render();
@@ -310,20 +310,20 @@ public class Furnace : MonoBehaviour
                         }
                     } else {
                         if (!playerInventory.cursorItem.empty) {
-                            item.empty = false;
+                            slot.empty = false;
                             playerInventory.cursorItem.empty = true;
-                            item.item = playerInventory.cursorItem.item;
+                            slot.item = playerInventory.cursorItem.item;
                             playerInventory.cursorItem.item = null;
-                            item.count += playerInventory.cursorItem.stack;
+                            slot.count += playerInventory.cursorItem.stack;
                             
-                            if (item.count > item.item.maxStack) {
-                                int stack = item.count - playerInventory.cursorItem.stack;
-                                int needStack = item.item.maxStack - stack;
+                            if (slot.count > slot.item.maxStack) {
+                                int stack = slot.count - playerInventory.cursorItem.stack;
+                                int needStack = slot.item.maxStack - stack;
 
                                 playerInventory.cursorItem.stack -= needStack;
-                                item.count = item.item.maxStack;
+                                slot.count = slot.item.maxStack;
                                 playerInventory.cursorItem.empty = false;
-                                playerInventory.cursorItem.item = item.item;
+                                playerInventory.cursorItem.item = slot.item;
                             }
 
                             playerInventory.cursorItem.render();
@@ -340,19 +340,19 @@ public class Furnace : MonoBehaviour
             Debug.Log("Fuel Slot " + id.ToString() + " was clicked!");
         } else if (type == SlotType.ResultSlots) {
             for (int i = 0; i < resultSlots.Length; i++) {
-                ItemSlot item = resultSlots[i];
+                ItemSlot slot = resultSlots[i];
 
-                Debug.Log(item.id);
+                Debug.Log(slot.id);
 
-                if (item.id == id) {
-                    if (!item.empty) {
+                if (slot.id == id) {
+                    if (!slot.empty) {
                         if (playerInventory.cursorItem.empty) {
-                            item.empty = true;
+                            slot.empty = true;
                             playerInventory.cursorItem.empty = false;
-                            playerInventory.cursorItem.item = item.item;
-                            item.item = null;
-                            playerInventory.cursorItem.stack = item.count;
-                            item.count = 0;
+                            playerInventory.cursorItem.item = slot.item;
+                            slot.item = null;
+                            playerInventory.cursorItem.stack = slot.count;
+                            slot.count = 0;
                         
                             playerInventory.cursorItem.render();
                             playerInventory.inventoryObject.build(playerInventory.background,
@@ -362,21 +362,21 @@ public class Furnace : MonoBehaviour
                             
                             break;
                         } else {
-                            if (item.item.id == playerInventory.cursorItem.item.id) {
-                                item.empty = false;
+                            if (slot.item.id == playerInventory.cursorItem.item.id) {
+                                slot.empty = false;
                                 playerInventory.cursorItem.empty = true;
-                                item.item = playerInventory.cursorItem.item;
+                                slot.item = playerInventory.cursorItem.item;
                                 playerInventory.cursorItem.item = null;
-                                item.count += playerInventory.cursorItem.stack;
+                                slot.count += playerInventory.cursorItem.stack;
 
-                                if (item.count > item.item.maxStack) {
-                                    int stack = item.count - playerInventory.cursorItem.stack;
-                                    int needStack = item.item.maxStack - stack;
+                                if (slot.count > slot.item.maxStack) {
+                                    int stack = slot.count - playerInventory.cursorItem.stack;
+                                    int needStack = slot.item.maxStack - stack;
 
                                     playerInventory.cursorItem.stack -= needStack;
-                                    item.count = item.item.maxStack;
+                                    slot.count = slot.item.maxStack;
                                     playerInventory.cursorItem.empty = false;
-                                    playerInventory.cursorItem.item = item.item;
+                                    playerInventory.cursorItem.item = slot.item;
                                 }
 
                                 playerInventory.cursorItem.render();
@@ -391,20 +391,20 @@ public class Furnace : MonoBehaviour
                         }
                     } else {
                         if (!playerInventory.cursorItem.empty) {
-                            item.empty = false;
+                            slot.empty = false;
                             playerInventory.cursorItem.empty = true;
-                            item.item = playerInventory.cursorItem.item;
+                            slot.item = playerInventory.cursorItem.item;
                             playerInventory.cursorItem.item = null;
-                            item.count += playerInventory.cursorItem.stack;
+                            slot.count += playerInventory.cursorItem.stack;
                             
-                            if (item.count > item.item.maxStack) {
-                                int stack = item.count - playerInventory.cursorItem.stack;
-                                int needStack = item.item.maxStack - stack;
+                            if (slot.count > slot.item.maxStack) {
+                                int stack = slot.count - playerInventory.cursorItem.stack;
+                                int needStack = slot.item.maxStack - stack;
 
                                 playerInventory.cursorItem.stack -= needStack;
-                                item.count = item.item.maxStack;
+                                slot.count = slot.item.maxStack;
                                 playerInventory.cursorItem.empty = false;
-                                playerInventory.cursorItem.item = item.item;
+                                playerInventory.cursorItem.item = slot.item;
                             }
 
                             playerInventory.cursorItem.render();

@@ -310,18 +310,18 @@ public class PlayerInventory : MonoBehaviour {
     /// </summary>
     public void SlotSelected(int _slotSelected) {
         for (int i = 0; i < inventory.Length; i++) {
-            ItemSlot item = inventory[i];
-            Debug.Log(item.id);
+            ItemSlot slot = inventory[i];
+            Debug.Log(slot.id);
 
-            if (item.id == _slotSelected) {
-                if (!item.empty) {
+            if (slot.id == _slotSelected) {
+                if (!slot.empty) {
                     if (cursorItem.empty) {
-                        item.empty = true;
+                        slot.empty = true;
                         cursorItem.empty = false;
-                        cursorItem.item = item.item;
-                        item.item = null;
-                        cursorItem.stack = item.count;
-                        item.count = 0;
+                        cursorItem.item = slot.item;
+                        slot.item = null;
+                        cursorItem.stack = slot.count;
+                        slot.count = 0;
                        
                         cursorItem.render();
                         inventoryObject.build(background, inventory, this, craftingMenu);
@@ -329,24 +329,24 @@ public class PlayerInventory : MonoBehaviour {
 
                         break;
                     } else {
-                        if (item.item.id == cursorItem.item.id) {
-                            item.empty = false;
+                        if (slot.item.id == cursorItem.item.id) {
+                            slot.empty = false;
                             cursorItem.empty = true;
-                            item.item = cursorItem.item;
+                            slot.item = cursorItem.item;
                             cursorItem.item = null;
-                            item.count += cursorItem.stack;
+                            slot.count += cursorItem.stack;
 
                             // Overflow goes back to the cursor. With maxStack 64, a slot holding
                             // 50 and a cursor holding 30: the count is briefly 80, stack is 50,
                             // needStack is 14, and the cursor keeps 16 while the slot holds 64.
-                            if (item.count > item.item.maxStack) {
-                                int stack = item.count - cursorItem.stack;
-                                int needStack = item.item.maxStack - stack;
+                            if (slot.count > slot.item.maxStack) {
+                                int stack = slot.count - cursorItem.stack;
+                                int needStack = slot.item.maxStack - stack;
 
                                 cursorItem.stack -= needStack;
-                                item.count = item.item.maxStack;
+                                slot.count = slot.item.maxStack;
                                 cursorItem.empty = false;
-                                cursorItem.item = item.item;
+                                cursorItem.item = slot.item;
                             }
 
                             cursorItem.render();
@@ -360,20 +360,20 @@ public class PlayerInventory : MonoBehaviour {
                     }
                 } else {
                     if (!cursorItem.empty) {
-                        item.empty = false;
+                        slot.empty = false;
                         cursorItem.empty = true;
-                        item.item = cursorItem.item;
+                        slot.item = cursorItem.item;
                         cursorItem.item = null;
-                        item.count += cursorItem.stack;
+                        slot.count += cursorItem.stack;
                        
-                        if (item.count > item.item.maxStack) {
-                            int stack = item.count - cursorItem.stack;
-                            int needStack = item.item.maxStack - stack;
+                        if (slot.count > slot.item.maxStack) {
+                            int stack = slot.count - cursorItem.stack;
+                            int needStack = slot.item.maxStack - stack;
 
                             cursorItem.stack -= needStack;
-                            item.count = item.item.maxStack;
+                            slot.count = slot.item.maxStack;
                             cursorItem.empty = false;
-                            cursorItem.item = item.item;
+                            cursorItem.item = slot.item;
                         }
 
                         cursorItem.render();
@@ -396,22 +396,22 @@ public class PlayerInventory : MonoBehaviour {
     /// </summary>
     public void pickup(ItemDrop drop) {
         for (int i = 0; i < inventory.Length; i++) {
-            ItemSlot items = inventory[i];
+            ItemSlot slot = inventory[i];
             
-            if (items.empty || items.item.id == drop.id) {
-                items.item = ItemRegistry.singleton.getItem(drop.id);
-                items.empty = false;
-                items.count += drop.stackedAmount;
+            if (slot.empty || slot.item.id == drop.id) {
+                slot.item = ItemRegistry.singleton.getItem(drop.id);
+                slot.empty = false;
+                slot.count += drop.stackedAmount;
 
                 // Same overflow split as in SlotSelected, but the leftover stays on the drop. For
                 // example, with maxStack 64, a slot holding 60 and a drop of 10 leaves 6 on the
                 // drop.
-                if (items.count > items.item.maxStack) {
-                    int stack = items.count - drop.stackedAmount;
-                    int needStack = items.item.maxStack - stack;
+                if (slot.count > slot.item.maxStack) {
+                    int stack = slot.count - drop.stackedAmount;
+                    int needStack = slot.item.maxStack - stack;
                     
                     drop.stackedAmount -= needStack;
-                    items.count = items.item.maxStack;
+                    slot.count = slot.item.maxStack;
                 } else {
                     drop.stackedAmount = 0;
                     break;
