@@ -52,7 +52,7 @@ public class BreakableObject : MonoBehaviour
                 int itemDropIndex = Random.Range(0, drops.Count);
                 // Rerolls until the index is not yet in inventory; this only ends if
                 // amountOfDifferentItems does not exceed drops.Count.
-                while(CheckUnique(itemDropIndex))
+                while(AlreadyInInventory(itemDropIndex))
                 {
                     itemDropIndex = Random.Range(0, drops.Count);
                 }
@@ -73,9 +73,9 @@ public class BreakableObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true when drops[i] is already in inventory, despite the name.
+    /// Returns true when drops[i] is already in inventory.
     /// </summary>
-    bool CheckUnique(int i)
+    bool AlreadyInInventory(int i)
     {
         bool isNotUnique = false;
 
@@ -121,7 +121,7 @@ public class BreakableObject : MonoBehaviour
             for (int i = 0; i < amountOfDifferentItems; i++)
             {
                 int itemDropIndex = Random.Range(0, drops.Count);
-                while (CheckUnique(itemDropIndex))
+                while (AlreadyInInventory(itemDropIndex))
                 {
                     itemDropIndex = Random.Range(0, drops.Count);
                 }
