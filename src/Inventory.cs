@@ -159,28 +159,28 @@ public class Inventory : MonoBehaviour
 
         createdFurnaceUI = cooking;
 
-        GameObject fuelTitle = new GameObject("title");
-        fuelTitle.transform.parent = cooking.transform;
-        fuelTitle.transform.localPosition = new Vector3(0,450,0);
-        fuelTitle.transform.localScale = new Vector3(1,1,1);
+        GameObject furnaceTitle = new GameObject("title");
+        furnaceTitle.transform.parent = cooking.transform;
+        furnaceTitle.transform.localPosition = new Vector3(0,450,0);
+        furnaceTitle.transform.localScale = new Vector3(1,1,1);
 
-        TextMeshProUGUI fuelTitleText = fuelTitle.AddComponent<TextMeshProUGUI>();
-        fuelTitleText.horizontalAlignment = HorizontalAlignmentOptions.Center;
-        fuelTitleText.verticalAlignment = VerticalAlignmentOptions.Middle;
-        fuelTitleText.fontSize = 62;
-        fuelTitleText.margin = new Vector4(-200,0,-200,0);
-        fuelTitleText.text = "Furnace";
+        TextMeshProUGUI furnaceTitleText = furnaceTitle.AddComponent<TextMeshProUGUI>();
+        furnaceTitleText.horizontalAlignment = HorizontalAlignmentOptions.Center;
+        furnaceTitleText.verticalAlignment = VerticalAlignmentOptions.Middle;
+        furnaceTitleText.fontSize = 62;
+        furnaceTitleText.margin = new Vector4(-200,0,-200,0);
+        furnaceTitleText.text = "Furnace";
 
         GameObject fuelSlotTitle = new GameObject("FuelTitle");
         fuelSlotTitle.transform.parent = cooking.transform;
         fuelSlotTitle.transform.localPosition = new Vector3(-225,250,0);
         fuelSlotTitle.transform.localScale = new Vector3(1,1,1);
 
-        TextMeshProUGUI fuelTitle2 = fuelSlotTitle.AddComponent<TextMeshProUGUI>();
-        fuelTitle2.horizontalAlignment = HorizontalAlignmentOptions.Center;
-        fuelTitle2.verticalAlignment = VerticalAlignmentOptions.Middle;
-        fuelTitle2.fontSize = 52;
-        fuelTitle2.text = "Fuel";
+        TextMeshProUGUI fuelTitle = fuelSlotTitle.AddComponent<TextMeshProUGUI>();
+        fuelTitle.horizontalAlignment = HorizontalAlignmentOptions.Center;
+        fuelTitle.verticalAlignment = VerticalAlignmentOptions.Middle;
+        fuelTitle.fontSize = 52;
+        fuelTitle.text = "Fuel";
 
 
         // Fuel slots sit in one row, 125 apart and starting at -62.5. Two slots centre on the
