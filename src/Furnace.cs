@@ -101,18 +101,18 @@ public class Furnace : MonoBehaviour
 
             if (smeltProgress >= smeltTime) {
                 Debug.Log("problem cooking");
-                int cook2 = -1;
+                int cook = -1;
 
                 for (int i = 0; i < cookingSlots.Length; i++) {
                     if (!cookingSlots[i].empty) {
                         if (cookingSlots[i].item.info.cookable != null) {
-                            cook2 = i;
+                            cook = i;
                             break;
                         }
                     }
                 }
 
-                if (cook2 == -1) {
+                if (cook == -1) {
                     Debug.Log("problem cooking");
                     burning = false;
                     smeltProgress = 0f;
@@ -122,7 +122,7 @@ public class Furnace : MonoBehaviour
                     Debug.Log("cooked");
                     // The result is taken from the cookable item's CookableInfo. Each cook removes
                     // one input and adds one result.
-                    ProcessCookingSuccess(cook2, cookingSlots[cook2].item.info.cookable.result.item.id);
+                    ProcessCookingSuccess(cook, cookingSlots[cook].item.info.cookable.result.item.id);
                 }
             }
 

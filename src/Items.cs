@@ -26,20 +26,20 @@ public class ItemRegistry {
 	/// </summary>
 	public void register(string name, int maxStack, ItemInformation info, GameObject slotPrefab, ItemSlotConfig config) {
 
-		Item itemSet = new Item();
+		Item item = new Item();
 
 		if (itemList.Count == 0) {
-			itemSet.id = 0;
+			item.id = 0;
 		} else {
-			itemSet.id = itemList[itemList.Count - 1].id + 1;
+			item.id = itemList[itemList.Count - 1].id + 1;
 		}
 
-		itemSet.name = name;
-        itemSet.maxStack = maxStack;
-	    itemSet.info = info;
-	    itemSet.slotPrefab = slotPrefab;
-	    itemSet.config = config;
-	    itemList.Add(itemSet);
+		item.name = name;
+        item.maxStack = maxStack;
+	    item.info = info;
+	    item.slotPrefab = slotPrefab;
+	    item.config = config;
+	    itemList.Add(item);
 	}
 
 	/// <summary>
@@ -256,13 +256,13 @@ public class PlayerInventory : MonoBehaviour {
             // the closest drop in the scene.
             ItemDrop drop = ClosestDrop;
             if (drop == null) return;
-            float num = Vector3.Distance(drop.gameObject.transform.position, gameObject.transform.position);
+            float distance = Vector3.Distance(drop.gameObject.transform.position, gameObject.transform.position);
 
-            if (num < 3) {
+            if (distance < 3) {
                 pickup(drop);
             }
 
-            Debug.Log(num);
+            Debug.Log(distance);
         }
     }
 
@@ -286,10 +286,10 @@ public class PlayerInventory : MonoBehaviour {
                 if (closestNumber == -1) {
                     closestNumber = i;
                 } else {
-                    float num = Vector3.Distance(drops[i].gameObject.transform.position, gameObject.transform.position);
-                    float dNum = Vector3.Distance(drops[closestNumber].gameObject.transform.position, gameObject.transform.position);
+                    float distance = Vector3.Distance(drops[i].gameObject.transform.position, gameObject.transform.position);
+                    float distanceClosest = Vector3.Distance(drops[closestNumber].gameObject.transform.position, gameObject.transform.position);
 
-                    if (num < dNum) {
+                    if (distance < distanceClosest) {
                         closestNumber = i;
                     }
                 }

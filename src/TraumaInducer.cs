@@ -32,10 +32,10 @@ public class TraumaInducer : MonoBehaviour
         // centre gets 0.6, and one past 45 gets nothing.
         for (int i = 0; i < objects.Length; i++)
         {
-            StressReceiver str = objects[i].GetComponent<StressReceiver>();
+            StressReceiver receiver = objects[i].GetComponent<StressReceiver>();
 
             //Affects only objects with the StressReceiver class
-            if (str == null) continue;
+            if (receiver == null) continue;
             else
             {
                 //Finds the distance between the object and the TraumaInducer
@@ -55,7 +55,7 @@ public class TraumaInducer : MonoBehaviour
                 //'MaximumStress' variable
                 float stress = (1 - Mathf.Pow(distPercent, 2)) * MaximumStress;
                 //Booom Induce the stress to the object
-                str.InduceStress(stress);
+                receiver.InduceStress(stress);
             }
         }
     }
