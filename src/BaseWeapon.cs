@@ -10,7 +10,7 @@ public class BaseWeapon : MonoBehaviour
     /// <summary>
     /// Strict comparison: an object whose defence equals this value can still be broken.
     /// </summary>
-    public float cantDestroy = 1000000000f;    // Cant destroy if meterDefence is greater than value
+    public float cantDestroy = 1000000000f;    // Cant destroy if defenceMeter is greater than value
 
     /// <summary>
     /// Cooldown timer; a swing is only allowed once it has climbed back to delay.
